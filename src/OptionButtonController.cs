@@ -1,0 +1,22 @@
+using UnityEngine;
+
+public class OptionButtonController : MonoBehaviour
+{
+    [SerializeField]
+    public GameObject pausePanel;
+
+    /// <summary>
+    /// This toggles the panel, so the same button both opens and closes it.
+    /// </summary>
+    public void EnablePausePanel()
+    {
+        if(pausePanel.activeSelf == false)
+        {
+            pausePanel.SetActive(true);
+        }
+        else
+        {
+            pausePanel.SetActive(false);
+        }
+    }
+}
