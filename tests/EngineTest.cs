@@ -1,0 +1,37 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Each test starts the engine stand-in afresh, with its own save folder and touch input on.
+/// </summary>
+public abstract class EngineTest : IDisposable
+{
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+
+    protected EngineTest()
+    {
+        Host.Reset();
+        Application.persistentDataPath = dataPath;
+        InputManager.Instance.EnableTouchInput();
+    }
+
+    protected static string SaveFile => Application.persistentDataPath + "DoNoEvilSave.json";
+
+    /// <summary>Makes a live object with a component, as a scene would hold it.</summary>
+    protected static T Make<T>(string name = null, GameObject parent = null) where T : Component
+    {
+        var go = new GameObject(name ?? typeof(T).Name);
+        if (parent) go.transform.SetParent(parent.transform);
+        return go.AddComponent<T>();
+    }
+
+    public void Dispose()
+    {
+        Host.Reset();
+        if (Directory.Exists(dataPath)) Directory.Delete(dataPath, true);
+    }
+}
