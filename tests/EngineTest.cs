@@ -19,6 +19,14 @@ public abstract class EngineTest : IDisposable
         InputManager.Instance.EnableTouchInput();
     }
 
+    /// <summary>Registers the game's scenes and runs until the level select has started.</summary>
+    protected static void Boot()
+    {
+        GameScenes.Register();
+        UnityEngine.SceneManagement.SceneManager.LoadScene(0);
+        for (int i = 0; i < 3; i++) Host.Step();
+    }
+
     protected static string SaveFile => Application.persistentDataPath + "DoNoEvilSave.json";
 
     /// <summary>Makes a live object with a component, as a scene would hold it.</summary>
