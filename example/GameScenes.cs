@@ -14,6 +14,7 @@ public static class GameScenes
     {
         int bullets = LayerMask.NameToLayer("PlayerBullets");
         Physics2D.IgnoreLayerCollision(bullets, bullets);
+        Physics2D.IgnoreLayerCollision(bullets, LayerMask.NameToLayer("Player"));
         Host.RegisterScene(Boot, BuildBoot);
         Host.RegisterScene(LevelSelect, BuildLevelSelect);
         Host.RegisterScene(Level1, BuildLevel1);
@@ -92,7 +93,7 @@ public static class GameScenes
     /// <summary>The robot: body, recoil movement with its barrel and muzzle, health, beam sound.</summary>
     public static PlayerMovement Player(Vector2 position)
     {
-        GameObject player = Box("PlayerRobot", position, Unit);
+        GameObject player = Box("PlayerRobot", position, Unit, layer: "Player");
         player.tag = "Player";
         // Without contact solving in the stand-in, no floor would hold the robot up.
         player.AddComponent<Rigidbody2D>().gravityScale = 0;

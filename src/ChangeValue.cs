@@ -79,10 +79,12 @@ public class ChangeValue : MonoBehaviour
         if (PlayerPrefs.HasKey(textForceMagnitude))
         {
             prefValue = PlayerPrefs.GetFloat(textForceMagnitude);
+            PlayerMovement.Instance.forceMagnitudeAtPointBlank = prefValue;
         }
         if (PlayerPrefs.HasKey(textForceFalloffRate))
         {
             prefValue = PlayerPrefs.GetFloat(textForceFalloffRate);
+            PlayerMovement.Instance.decayRatePerWorldUnit = prefValue;
         }
         if (PlayerPrefs.HasKey(textMaxEffectDistance))
         {
@@ -196,6 +198,7 @@ public class ChangeValue : MonoBehaviour
 
     private void SetForceFalloffRate(float forceFalloffRate)
     {
+        PlayerMovement.Instance.decayRatePerWorldUnit = forceFalloffRate;
         PlayerPrefs.SetFloat(textForceFalloffRate, forceFalloffRate);
     }
 

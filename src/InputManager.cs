@@ -128,7 +128,9 @@ public class InputManager
             theTouch = Input.GetTouch(0);
             if (theTouch.phase == UnityEngine.TouchPhase.Began)
             {
+                // A new press starts with no drag, not from where the last press was released.
                 touchStartPosition = theTouch.position;
+                touchEndPosition = theTouch.position;
             }
             else if (theTouch.phase == UnityEngine.TouchPhase.Moved || theTouch.phase == UnityEngine.TouchPhase.Ended)
             {

@@ -89,7 +89,7 @@ public class InputTypeChanger : MonoBehaviour
       }
       case 2:
       {
-        PlayerPrefs.SetString(controlType, optionDrag);
+        PlayerPrefs.SetString(controlType, optionRelative);
         ButtonIndex = 0;
         break;
       }

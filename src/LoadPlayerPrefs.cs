@@ -44,16 +44,16 @@ public class LoadPlayerPrefs : MonoBehaviour
       rigidbody2.gravityScale = temp;
     }
 
-    // These two keys are read, but the value is overwritten by the next block before anything uses
-    // it.
     if (PlayerPrefs.HasKey("Force_Magnitude"))
     {
       temp = PlayerPrefs.GetFloat("Force_Magnitude");
+      playerMovement.forceMagnitudeAtPointBlank = temp;
     }
 
     if (PlayerPrefs.HasKey("Force_Falloff_Rate"))
     {
       temp = PlayerPrefs.GetFloat("Force_Falloff_Rate");
+      playerMovement.decayRatePerWorldUnit = temp;
     }
 
     if (PlayerPrefs.HasKey("Max_Effect_Distance"))

@@ -119,9 +119,8 @@ public class PlayerMovement : MonoBehaviour
         {
             RaycastHit2D raycastHit2D = Physics2D.Raycast(transform.position, direction.normalized, Mathf.Infinity, LayerMask.GetMask("LevelGeometry"));
             mostRecentRaycastHit = raycastHit2D;
-            // A raycast that misses reports a distance of 0. That passes this check and pushes the
-            // player anyway.
-            if (raycastHit2D.distance < maxEffectorDistance)
+            // A raycast that misses reports a distance of 0, so only a hit collider pushes.
+            if (raycastHit2D.collider != null && raycastHit2D.distance < maxEffectorDistance)
             {
                 Vector2 contactToPlayerPosition = raycastHit2D.point - new Vector2(transform.position.x, transform.position.y);
                 // The push weakens exponentially with distance to the wall. With 10 at point blank

@@ -94,7 +94,7 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "LevelGeometry", "PlayerBullets" };
+        static readonly string[] names = { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "LevelGeometry", "PlayerBullets", "Player" };
         public static int NameToLayer(string name) => Array.IndexOf(names, name);
         public static int GetMask(params string[] layerNames) => layerNames.Select(NameToLayer).Where(l => l >= 0).Sum(l => 1 << l);
     }

@@ -16,13 +16,18 @@ public abstract class EngineTest : IDisposable
     {
         Host.Reset();
         Application.persistentDataPath = dataPath;
-        InputManager.Instance.EnableTouchInput();
+        GameScenes.Register();
+        InputManager input = InputManager.Instance;
+        input.EnableTouchInput();
+        input.touchStartPosition = input.touchEndPosition = input.direction = Vector2.zero;
     }
+
+    protected static void Touch(float x, float y, TouchPhase phase) =>
+        Host.touches = new System.Collections.Generic.List<UnityEngine.Touch> { new UnityEngine.Touch { position = new Vector2(x, y), phase = phase } };
 
     /// <summary>Registers the game's scenes and runs until the level select has started.</summary>
     protected static void Boot()
     {
-        GameScenes.Register();
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         for (int i = 0; i < 3; i++) Host.Step();
     }

@@ -59,7 +59,6 @@ public class LevelFlowTests : EngineTest
     [Fact]
     public void C2_WithoutGameManagerEveryDoorIsEnabled()
     {
-        GameScenes.Register();
         SceneManager.LoadScene(GameScenes.LevelSelect);
         Host.Step();
         Host.Step();
@@ -196,6 +195,7 @@ public class LevelFlowTests : EngineTest
 
         Host.Reset();
         Application.persistentDataPath = dataPath;
+        GameScenes.Register();
         Boot();
         options = OpenOptions();
         Assert.Equal(0.2f, options.volumeSlider.value);
