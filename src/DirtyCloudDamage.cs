@@ -16,7 +16,7 @@ public class DirtyCloudDamage : MonoBehaviour
             PlayerTakeDamage damageComponent = collision.gameObject.GetComponent<PlayerTakeDamage>();
             // This requires PlayerTakeDamage on the player object, because the result is used
             // without a null check.
-            damageComponent.TakeDamage(1);
+            damageComponent.TakeDamage(-1);
         }
     }
 }

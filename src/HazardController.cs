@@ -19,13 +19,21 @@ public class HazardController : MonoBehaviour
   }
   
   /// <summary>
-  /// Only the first two coils' audio is restarted here, and the animator "isOff" flags are not
-  /// cleared.
+  /// Undoes TurnOff: the coils' audio restarts and their animator "isOff" flags are cleared.
   /// </summary>
   public void TurnOn()
   {
     firstHazardCoil.GetComponent<AudioSource>().Play();
     secondHazardCoil.GetComponent<AudioSource>().Play();
+    if (thirdHazardCoil != null)
+    {
+      thirdHazardCoil.GetComponent<AudioSource>().Play();
+      fourthHazardCoil.GetComponent<AudioSource>().Play();
+      thirdHazardCoil.GetComponent<Animator>().SetBool("isOff", false);
+      fourthHazardCoil.GetComponent<Animator>().SetBool("isOff", false);
+    }
+    firstHazardCoil.GetComponent<Animator>().SetBool("isOff", false);
+    secondHazardCoil.GetComponent<Animator>().SetBool("isOff", false);
     foreach (var hazard in childHazards)
     {
       hazard.gameObject.SetActive(true);
