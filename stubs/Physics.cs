@@ -74,7 +74,6 @@ namespace UnityEngine
     public class Collision2D
     {
         public GameObject gameObject;
-        public Collider2D collider, otherCollider;
         internal ContactPoint2D[] contacts;
         public int contactCount => contacts.Length;
         public int GetContacts(List<ContactPoint2D> list)
@@ -181,8 +180,8 @@ namespace UnityEngine
                     else if (!stay)
                     {
                         var point = new Vector2((Math.Max(amin.x, bmin.x) + Math.Min(amax.x, bmax.x)) / 2, (Math.Max(amin.y, bmin.y) + Math.Min(amax.y, bmax.y)) / 2);
-                        sends.Add((a, "OnCollisionEnter2D", Hit(b, a, point)));
-                        sends.Add((b, "OnCollisionEnter2D", Hit(a, b, point)));
+                        sends.Add((a, "OnCollisionEnter2D", Hit(b, point)));
+                        sends.Add((b, "OnCollisionEnter2D", Hit(a, point)));
                     }
                 }
             foreach (var pair in touching.Where(p => p.Value && !now.ContainsKey(p.Key)))
@@ -204,14 +203,12 @@ namespace UnityEngine
             }
         }
 
-        static Collision2D Hit(Collider2D other, Collider2D self, Vector2 point)
+        static Collision2D Hit(Collider2D other, Vector2 point)
         {
             Rigidbody2D body = other.attachedRigidbody;
             return new Collision2D
             {
                 gameObject = body ? body.gameObject : other.gameObject,
-                collider = other,
-                otherCollider = self,
                 contacts = new[] { new ContactPoint2D { point = point } },
             };
         }
