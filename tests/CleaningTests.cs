@@ -26,11 +26,6 @@ public class CleaningTests : EngineTest
 
     public class Counter { public int n; }
 
-    static void StepUntil(System.Func<bool> done)
-    {
-        for (int i = 0; i < 500 && !done(); i++) Host.Step();
-    }
-
     [Fact]
     public void E1_ADirtyBlockCleansShattersOnceAndIsCountedByTheLevel()
     {

@@ -25,11 +25,25 @@ public abstract class EngineTest : IDisposable
     protected static void Touch(float x, float y, TouchPhase phase) =>
         Host.touches = new System.Collections.Generic.List<UnityEngine.Touch> { new UnityEngine.Touch { position = new Vector2(x, y), phase = phase } };
 
-    /// <summary>Registers the game's scenes and runs until the level select has started.</summary>
+    /// <summary>Boots from scene 0 and runs until the level select has started.</summary>
     protected static void Boot()
     {
         UnityEngine.SceneManagement.SceneManager.LoadScene(0);
         for (int i = 0; i < 3; i++) Host.Step();
+    }
+
+    /// <summary>Loads a scene and runs until its objects have started.</summary>
+    protected static void Load(string scene)
+    {
+        UnityEngine.SceneManagement.SceneManager.LoadScene(scene);
+        Host.Step();
+        Host.Step();
+    }
+
+    /// <summary>Steps frames until done holds, a bounded number of times.</summary>
+    protected static void StepUntil(Func<bool> done)
+    {
+        for (int i = 0; i < 500 && !done(); i++) Host.Step();
     }
 
     protected static string SaveFile => Application.persistentDataPath + "DoNoEvilSave.json";

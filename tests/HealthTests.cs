@@ -63,7 +63,7 @@ public class HealthTests : EngineTest
             player.gameObject.AddComponent<CleanableObject>().onProjectileHitEvent.AddListener(health.TakeDamageFromBullet);
             CleaningTests.Turret(new Vector2(-3, 0), -0.5f).projectilePrefab.layer = 0;
         });
-        for (int i = 0; i < 100 && Health == 3; i++) Host.Step();
+        StepUntil(() => Health < 3);
         Assert.Equal(2, Health);
         Host.Run(0.5f);
         Object.FindObjectsOfType<ProjectileSpawner>()[0].gameObject.SetActive(false);
@@ -96,9 +96,7 @@ public class HealthTests : EngineTest
     public void F3_TheStartIsTheFirstCheckpointAndASavePointTakesOverOnce()
     {
         Host.Build(() => Make<LevelManager>());
-        UnityEngine.SceneManagement.SceneManager.LoadScene(GameScenes.Level1);
-        Host.Step();
-        Host.Step();
+        Load(GameScenes.Level1);
         player = PlayerMovement.Instance;
         var savePoint = Object.FindObjectsOfType<SavePointVolume>()[0];
         int firstEntries = 0, respawns = 0;

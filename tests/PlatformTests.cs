@@ -51,7 +51,7 @@ public class PlatformTests : EngineTest
         Host.Run(0.4f);
         Assert.Equal(travelled, platform.distanceFromStart);
         Rigidbody2D body = platform.GetComponent<Rigidbody2D>();
-        for (int i = 0; i < 100 && body.velocity.x >= 0; i++) Host.Step();
+        StepUntil(() => body.velocity.x < 0);
         PlayerMovement player = null;
         Host.Build(() => player = GameScenes.Player(platform.transform.position + new Vector3(0, 0.5f, 0)));
         Rigidbody2D rider = player.GetComponent<Rigidbody2D>();

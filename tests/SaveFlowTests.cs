@@ -59,9 +59,7 @@ public class LevelFlowTests : EngineTest
     [Fact]
     public void C2_WithoutGameManagerEveryDoorIsEnabled()
     {
-        SceneManager.LoadScene(GameScenes.LevelSelect);
-        Host.Step();
-        Host.Step();
+        Load(GameScenes.LevelSelect);
         Assert.True(Door(2).GetComponent<CapturePlayerTransitionLevel>().enabled);
         Assert.True(Door(3).GetComponent<CapturePlayerTransitionLevel>().enabled);
     }
@@ -92,9 +90,7 @@ public class LevelFlowTests : EngineTest
         Boot();
         Assert.Equal(Vector3.zero, PlayerMovement.Instance.transform.position);
         GameManager.Instance.SetLastPlayedLevel(LevelManager.LevelName.LEVEL_2);
-        SceneManager.LoadScene(GameScenes.LevelSelect);
-        Host.Step();
-        Host.Step();
+        Load(GameScenes.LevelSelect);
         Assert.Equal(new Vector3(0, 2.5f, 0), PlayerMovement.Instance.transform.position);
     }
 
@@ -102,9 +98,7 @@ public class LevelFlowTests : EngineTest
     public void C5_TheExitUnlocksLevel2SavesTheResultsAndLoadsItsScene()
     {
         Boot();
-        SceneManager.LoadScene(GameScenes.Level1);
-        Host.Step();
-        Host.Step();
+        Load(GameScenes.Level1);
         Object.Destroy(Object.FindObjectsOfType<CleanOverlayOnly>()[0].gameObject);
         Host.Step();
         MovePlayerTo(GameObject.Find("Exit").transform.position);
@@ -122,18 +116,14 @@ public class LevelFlowTests : EngineTest
         Boot();
         GameManager.Instance.currentLoadedSave.level1NPCSavePercentage = 0.5f;
         GameManager.Instance.currentLoadedSave.level1CleanPercentage = 0.9f;
-        SceneManager.LoadScene(GameScenes.Level1);
-        Host.Step();
-        Host.Step();
+        Load(GameScenes.Level1);
         System.IO.File.Delete(SaveFile);
         GameObject.Find("Exit").GetComponent<CapturePlayerExitLevel>().shouldUpdateGameProgress = false;
         MovePlayerTo(GameObject.Find("Exit").transform.position);
         Assert.Equal(GameScenes.LevelSelect, Host.ActiveScene);
         Assert.False(System.IO.File.Exists(SaveFile));
 
-        SceneManager.LoadScene(GameScenes.Level1);
-        Host.Step();
-        Host.Step();
+        Load(GameScenes.Level1);
         LevelManager.Instance.InformNPCCleaned();
         LevelManager.Instance.HandleEndOfLevel();
         SaveGame saved = GameManager.Instance.currentLoadedSave;
