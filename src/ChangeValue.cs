@@ -198,6 +198,11 @@ public class ChangeValue : MonoBehaviour
 
     private void SetForceFalloffRate(float forceFalloffRate)
     {
+        // Accepted range is the field's own, 0 to 0.99 inclusive.
+        if (forceFalloffRate < 0 || forceFalloffRate > 0.99f)
+        {
+            return;
+        }
         PlayerMovement.Instance.decayRatePerWorldUnit = forceFalloffRate;
         PlayerPrefs.SetFloat(textForceFalloffRate, forceFalloffRate);
     }

@@ -16,8 +16,8 @@ public class EnableVirtualCameraWhilePlayerInRegion : MonoBehaviour
     {
         if (collision.CompareTag("Player"))
         {
-            // Dropping below the follow camera hands control back to the follow camera.
-            regionCamera.Priority = playerFollowCamera.Priority - 1;
+            // Raising above the follow camera makes the region camera take over.
+            regionCamera.Priority = playerFollowCamera.Priority + 1;
         }
     }
 
@@ -25,8 +25,8 @@ public class EnableVirtualCameraWhilePlayerInRegion : MonoBehaviour
     {
         if (collision.CompareTag("Player"))
         {
-            // Raising above the follow camera makes the region camera take over.
-            regionCamera.Priority = playerFollowCamera.Priority + 1;
+            // Dropping below the follow camera hands control back to the follow camera.
+            regionCamera.Priority = playerFollowCamera.Priority - 1;
         }
     }
 }

@@ -6,7 +6,8 @@ public class OptionButtonController : MonoBehaviour
     public GameObject pausePanel;
 
     /// <summary>
-    /// This toggles the panel, so the same button both opens and closes it.
+    /// This toggles the panel, so the same button both opens and closes it. Closing resumes the
+    /// game as the panel's own resume button does.
     /// </summary>
     public void EnablePausePanel()
     {
@@ -16,7 +17,7 @@ public class OptionButtonController : MonoBehaviour
         }
         else
         {
-            pausePanel.SetActive(false);
+            pausePanel.GetComponent<PauseButtonGroupController>().DisableSelf();
         }
     }
 }

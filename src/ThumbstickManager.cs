@@ -92,13 +92,9 @@ public class ThumbstickManager : MonoBehaviour
     public void SetScreenPositionOfStick(Vector2 screenPosition)
     {
         Vector2 directionToStickPosition = screenPosition - CenterInWorldSpace;
-        // A touch exactly on the center is ignored. Normalizing a zero vector would erase the
-        // direction, and the reversion timer is not reset.
-        if (directionToStickPosition == Vector2.zero)
-        {
-            return;
-        }
-        currentDisplacementDirection = directionToStickPosition.normalized; 
+        // A touch exactly on the center puts the stick there with no direction, as a zero vector
+        // is not normalized.
+        currentDisplacementDirection = directionToStickPosition == Vector2.zero ? Vector2.zero : directionToStickPosition.normalized;
         // The stick graphic cannot travel past the outer radius, although input direction still
         // uses the raw touch.
         currentMagnitude = Mathf.Clamp(directionToStickPosition.magnitude,0,JoystickRadius);

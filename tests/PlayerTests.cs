@@ -73,6 +73,11 @@ public class PlayerTests : EngineTest
         ThumbstickManager stick = Thumbstick();
         Input.SetInputType(InputType.TOUCH_AREA);
         Assert.True(stick.gameObject.activeSelf);
+        Touch(200, 130, TouchPhase.Began);
+        Input.GetInputDirection();
+        Assert.Equal(new Vector3(200, 130, 0), stick.stickTransform.position);
+        Touch(200, 130, TouchPhase.Ended);
+        Input.GetInputDirection();
         Touch(400, 200, TouchPhase.Began);
         Assert.Equal(Vector2.zero, Input.GetInputDirection());
         Assert.Equal(new Vector3(200, 200, 0), stick.stickTransform.position);
@@ -265,7 +270,11 @@ public class PlayerTests : EngineTest
         Assert.Equal("", field.text);
         field.text = "";
         panel.HandleInputChange();
+        names.value = (int)FieldValues.ForceFalloffRate;
+        field.text = "-0.5";
+        panel.HandleInputChange();
         Assert.Equal(2f, PlayerMovement.Instance.maxEffectorDistance);
-        Assert.False(PlayerPrefs.HasKey("Max_Effect_Distance"));
+        Assert.Equal(0.5f, PlayerMovement.Instance.decayRatePerWorldUnit);
+        Assert.False(PlayerPrefs.HasKey("Max_Effect_Distance") || PlayerPrefs.HasKey("Force_Falloff_Rate"));
     }
 }

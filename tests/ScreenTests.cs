@@ -30,6 +30,8 @@ public class ScreenTests : EngineTest
         button.EnablePausePanel();
         button.EnablePausePanel();
         Assert.False(pause.gameObject.activeSelf);
+        Assert.Equal(1, Time.timeScale);
+        Assert.True(InputManager.Instance.IsTouchEnabled);
 
         button.EnablePausePanel();
         pause.EnableOptions();
@@ -165,9 +167,9 @@ public class ScreenTests : EngineTest
         Assert.False(focus.gameObject.activeSelf);
 
         MoveTo(30);
-        Assert.Equal(follow.Priority - 1, region.Priority);
-        MoveTo(0);
         Assert.Equal(follow.Priority + 1, region.Priority);
+        MoveTo(0);
+        Assert.Equal(follow.Priority - 1, region.Priority);
     }
 
     [Fact]
