@@ -5,7 +5,7 @@ using UnityEngine.SceneManagement;
 
 // The start: does the engine's part (scenes, frames, touches) and plays level 1 as a player would.
 string folder = args.Length > 0 ? args[0] : Environment.GetEnvironmentVariable("GAME_SAVE_DIR") ?? "save";
-Application.persistentDataPath = Path.GetFullPath(folder) + Path.DirectorySeparatorChar;
+Application.persistentDataPath = Path.GetFullPath(folder);
 GameScenes.Register();
 
 SceneManager.LoadScene(0);
@@ -53,5 +53,5 @@ void ShowLevelSelect()
     Console.WriteLine($"  level 2 door: {(open ? "open" : "locked")}, colour {door2.GetComponent<SpriteRenderer>().color}");
     ProgressMonitor progress = UnityEngine.Object.FindObjectsOfType<ProgressMonitor>()[0];
     Console.WriteLine($"  level 1 clean bar: {progress.cleanVisual.localScale.x:P0}, NPC triangle: {progress.triangleVisualList[0].sprite.name}");
-    Console.WriteLine($"  save file: {File.ReadAllText(Application.persistentDataPath + "DoNoEvilSave.json")}");
+    Console.WriteLine($"  save file: {File.ReadAllText(Path.Combine(Application.persistentDataPath, "DoNoEvilSave.json"))}");
 }

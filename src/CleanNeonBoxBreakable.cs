@@ -16,9 +16,12 @@ public class CleanNeonBoxBreakable : CleanHit
     {
         spriteRenderer.color = Color.Lerp(dirty, original, cleanLevel);
         // At 0.25 damage per hit this is reached on the third hit.
-        if (cleanLevel >= 0.75f)
+        if (cleanLevel >= 0.75f && !hasInformEventFired)
         {
             inform.Invoke();
+            // Destroy waits for the end of the frame, so a second hit in the same step must not
+            // fire inform again.
+            hasInformEventFired = true;
             Destroy(gameObject);
         }
     }

@@ -72,7 +72,7 @@ public class GameManager : MonoBehaviour
   {
     string jsonSaveGameString = JsonUtility.ToJson(currentLoadedSave);
     Debug.Log("save: " + jsonSaveGameString);
-    File.WriteAllText(Application.persistentDataPath + "DoNoEvilSave.json", jsonSaveGameString);
+    File.WriteAllText(Path.Combine(Application.persistentDataPath, "DoNoEvilSave.json"), jsonSaveGameString);
   }
 
   /// <summary>
@@ -81,9 +81,9 @@ public class GameManager : MonoBehaviour
   /// </summary>
   public void LoadGame()
   {
-    if (File.Exists(Application.persistentDataPath + "DoNoEvilSave.json"))
+    if (File.Exists(Path.Combine(Application.persistentDataPath, "DoNoEvilSave.json")))
     {
-      string loadedJsonString = File.ReadAllText(Application.persistentDataPath + "DoNoEvilSave.json");
+      string loadedJsonString = File.ReadAllText(Path.Combine(Application.persistentDataPath, "DoNoEvilSave.json"));
       currentLoadedSave = JsonUtility.FromJson<SaveGame>(loadedJsonString);
       Debug.Log("Loading from file: " + loadedJsonString + "; level2?: " + currentLoadedSave.isLevel2Unlocked + ", level3?: " + currentLoadedSave.isLevel3Unlocked);
     }

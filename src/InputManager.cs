@@ -138,9 +138,8 @@ public class InputManager
             }
         }
 
-        // normalized gives length 1, or 0 when the start and end coincide. The threshold test
-        // therefore passes for any nonzero drag, whatever its size.
-        direction = (touchEndPosition - touchStartPosition).normalized;
+        // The drag is compared in screen space before it is normalized below.
+        direction = touchEndPosition - touchStartPosition;
 
         // theTouch holds the last touch read, so after release the Ended phase still zeroes the
         // direction.

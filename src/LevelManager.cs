@@ -95,8 +95,9 @@ public class LevelManager : MonoBehaviour
   /// </summary>
   public void HandleEndOfLevel()
   {
-    var percentageClean = (float)numBlocksWereCleaned / numBlocksCanBeCleaned;
-    var percentageNPCS = (float)numNPCSWereCleaned / numNPCSCanBeCleaned;
+    // As in the pause menu, a level with nothing to clean or rescue counts as complete.
+    var percentageClean = GetCurrentCleanPercentage();
+    var percentageNPCS = numNPCSCanBeCleaned == 0 ? 1f : (float)numNPCSWereCleaned / numNPCSCanBeCleaned;
 
     // Save the player progress.
     if (GameManager.Instance)

@@ -69,8 +69,9 @@ public class LockExpectGameObjectInstance : MonoBehaviour
         if (ownsGameObject)
         {
             // Checked every frame while held; a flat key reopens the hazard each frame and skips
-            // the success event.
-            if (keyGameObject.GetComponent<CleanBox>().currentDamage < 1)
+            // the success event. A key with no CleanBox cannot be flat.
+            CleanBox keyCleanBox = keyGameObject.GetComponent<CleanBox>();
+            if (keyCleanBox && keyCleanBox.currentDamage < 1)
             {
                 reopenHazard?.Invoke();
                 return;

@@ -18,14 +18,13 @@ public class ProjectileTypeChanger : MonoBehaviour
         // The value is clamped, so repeated hits cannot push alignment past either end.
         alignment = Mathf.Clamp(alignment + deltaAlignment, 0.0f, 1.0f);
 
-        // The swap happens only on the hit that crosses the threshold. Exactly 0.5 counts as clean
-        // when rising and dirty when falling.
+        // The swap happens only on the hit that crosses the threshold. Exactly 0.5 counts as clean.
         if (alignment >= 0.5f && tempOldAlignment < 0.5f)
         {
             // Do transition
             GetComponent<ProjectileSpawner>().SetProjectilePrefab(cleanProjectile);
         }
-        else if (alignment <= 0.5f && tempOldAlignment > 0.5)
+        else if (alignment < 0.5f && tempOldAlignment >= 0.5f)
         {
             GetComponent<ProjectileSpawner>().SetProjectilePrefab(dirtyProjectile);
         }

@@ -23,7 +23,7 @@ public class WheelMoveWithPlatform : MonoBehaviour
 
         if (Move_Horizontal)
         {
-            transform.position = new Vector2(Platform.position.x, transform.position.y);
+            transform.position = new Vector2(Platform.position.x + moveVekt.x, transform.position.y);
         }
     }
 }

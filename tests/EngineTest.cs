@@ -10,7 +10,7 @@ using Xunit;
 /// </summary>
 public abstract class EngineTest : IDisposable
 {
-    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+    protected readonly string dataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
 
     protected EngineTest()
     {
@@ -46,7 +46,7 @@ public abstract class EngineTest : IDisposable
         for (int i = 0; i < 500 && !done(); i++) Host.Step();
     }
 
-    protected static string SaveFile => Application.persistentDataPath + "DoNoEvilSave.json";
+    protected static string SaveFile => Path.Combine(Application.persistentDataPath, "DoNoEvilSave.json");
 
     /// <summary>Makes a live object with a component, as a scene would hold it.</summary>
     protected static T Make<T>(string name = null, GameObject parent = null) where T : Component

@@ -149,7 +149,7 @@ public class HealthTests : EngineTest
     [Fact]
     public void F4_AKeySlotTakesAChargedKeyOnceAndAFlatKeyReopensTheHazard()
     {
-        LockExpectGameObjectInstance slot = null;
+        LockExpectGameObjectInstance slot = null, plain = null;
         CleanBox key = null;
         ToggleEndOfLevel end = null;
         Host.Build(() =>
@@ -165,6 +165,9 @@ public class HealthTests : EngineTest
             slot.keyGameObject = key.gameObject;
             end = key.gameObject.AddComponent<ToggleEndOfLevel>();
             end.endOfLevelGameObject = new GameObject("EndOfLevel");
+            plain = GameScenes.Box("PlainSlot", new Vector2(9, 0), new Vector2(1, 1), trigger: true).AddComponent<LockExpectGameObjectInstance>();
+            (plain.keyGameObject, plain.hasBatteryAnimator) = (GameScenes.Box("PlainKey", new Vector2(9, 0), new Vector2(1, 1)), false);
+            plain.keyGameObject.AddComponent<Rigidbody2D>().gravityScale = 0;
         });
         int positives = 0, reopens = 0;
         slot.positiveEffectUnityEvent.AddListener(() => positives++);
@@ -172,6 +175,7 @@ public class HealthTests : EngineTest
         key.currentDamage = 0.5f;
         Host.Run(0.1f);
         Assert.Null(key.transform.parent);
+        Assert.Same(plain.transform, plain.keyGameObject.transform.parent);
         end.VerifyEndOfLevelCondition();
         Assert.False(end.endOfLevelGameObject.activeSelf);
 

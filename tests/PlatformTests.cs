@@ -29,8 +29,8 @@ public class PlatformTests : EngineTest
             var trigger = GameScenes.Object("Trigger", new Vector2(0, 3)).AddComponent<ParentWaterWheelTrigger>();
             trigger.MoveablePlatform = platform.transform;
             follower = trigger.transform;
-            var side = GameScenes.Object("SideWheel", new Vector2(0, -3)).AddComponent<WheelMoveWithPlatform>();
-            (side.Platform, side.Move_Horizontal) = (platform.transform, true);
+            var side = GameScenes.Object("SideWheel", new Vector2(-2, 0)).AddComponent<WheelMoveWithPlatform>();
+            (side.Platform, side.Move_Horizontal, side.MaxDistance) = (platform.transform, true, 2);
             horizontal = side.transform;
             var below = GameScenes.Object("LowWheel", new Vector2(0, -3)).AddComponent<WheelMoveWithPlatform>();
             (below.Platform, below.Move_Vertical, below.MaxDistance) = (platform.transform, true, 2);
@@ -44,7 +44,7 @@ public class PlatformTests : EngineTest
         Assert.Equal(travelled * 50 % 360, wheel.rotation.eulerAngles.z, 2);
         float x = platform.transform.position.x;
         Assert.Equal(new Vector3(x, 3, 0), follower.position);
-        Assert.Equal(new Vector3(x, -3, 0), horizontal.position);
+        Assert.Equal(new Vector3(x - 2, 0, 0), horizontal.position);
         Assert.Equal(0f, vertical.position.x);
         Assert.InRange(vertical.position.y, -2f, -1.9f);
 
@@ -154,6 +154,10 @@ public class PlatformTests : EngineTest
         turret.SetProjectilePrefab(changer.cleanProjectile);
         Hit(0.6f);
         Hit(-0.2f);
+        Assert.Same(changer.dirtyProjectile, turret.projectilePrefab);
+        Hit(-0.5f);
+        Hit(0.5f);
+        Hit(-0.1f);
         Assert.Same(changer.dirtyProjectile, turret.projectilePrefab);
     }
 }
